@@ -135,6 +135,7 @@ public class Spawner : MonoBehaviour
 
 
             }
+        }
 
             if (Adcounter == 3)
             {
@@ -154,7 +155,6 @@ public class Spawner : MonoBehaviour
                 }
             }
 
-        }
     }
 
     IEnumerator GameWinThrowsLeft()
@@ -420,7 +420,7 @@ public class Spawner : MonoBehaviour
         UI_Manager.instance.FireBtn.SetActive(true);
 
         checkCol_projectile = false;
-  
+        checkhit = false;
 
 
         // After the last entry, progress is saved as 98 and levelCounter is reloaded from it.

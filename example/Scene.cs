@@ -54,8 +54,9 @@ public static class Scene
         GameManager gm = GameManager.Instance;
         var names = new Dictionary<string, string> { ["Projectile"] = "knife", ["Hurdle"] = "shield", ["spike trap"] = "spike", ["Apple"] = "tomato", ["iceblock"] = "ice block", ["Freeze"] = "ice ring" };
         Transform pizza = gm.PizzaPreb && gm.PizzaPreb.activeSelf ? gm.PizzaPreb.transform : null;
-        string carries = pizza == null ? "none" : string.Join(", ", Enumerable.Range(0, pizza.childCount).Select(i => pizza.GetChild(i).tag)
-            .Where(names.ContainsKey).GroupBy(t => t).Select(t => t.Count() + " " + names[t.Key]));
+        // Each thing with its angle on the rim, 0 being the bottom where the knives fly in.
+        string carries = pizza == null ? "none" : string.Join(", ", Enumerable.Range(0, pizza.childCount).Select(pizza.GetChild).Where(t => names.ContainsKey(t.tag))
+            .Select(t => names[t.tag] + " " + ((int)Math.Round(Math.Atan2(t.position.y - pizza.position.y, t.position.x - pizza.position.x) * 180 / Math.PI + 630) % 360 - 180)));
         string message = UI_Manager.instance.gameover_text.text;
         return $"level {gm.leveltext.text} | knives left {Spawner.instance.throwleftText.text} | cash {ShopControlScript.instance.cashText.text}"
             + (message == "" ? "" : $" | \"{message}\"")

@@ -168,7 +168,6 @@ namespace UnityEngine
     {
         internal float z;
         internal Quaternion(float z) { this.z = z; }
-        public static Quaternion identity => new Quaternion(0);
         public Vector3 eulerAngles => new Vector3(0, 0, z);
         public static Quaternion Euler(float x, float y, float z) => new Quaternion(z);
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => new Quaternion(a.z + (b.z - a.z) * Math.Clamp(t, 0f, 1f));

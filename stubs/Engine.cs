@@ -104,6 +104,8 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> Live() => objects.Where(g => g.activeInHierarchy).ToList();
 
+        static List<Collider2D> Colliders() => Live().SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
+
         internal static void Enter(GameObject g)
         {
             g.inScene = true;
@@ -251,7 +253,7 @@ namespace UnityEngine
                     body.fallSpeed += 9.81f * step;
                     body.position = body.position + new Vector2(0, -body.fallSpeed * step);
                 }
-            List<Collider2D> colliders = Live().SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
+            List<Collider2D> colliders = Colliders();
             var touching = new HashSet<(Collider2D, Collider2D)>();
             foreach (Collider2D a in Enumerable.Reverse(colliders))
             {
@@ -275,7 +277,7 @@ namespace UnityEngine
             var self = body.GetComponent<Collider2D>();
             Vector3 from = body.position;
             bool Touches(Collider2D c) => c != self && !c.isTrigger && Vector3.Distance(body.position, c.transform.position) < self.radius + c.radius;
-            List<Collider2D> solids = self == null || !self.enabled ? new List<Collider2D>() : Live().SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
+            List<Collider2D> solids = self == null || !self.enabled ? new List<Collider2D>() : Colliders();
             solids.RemoveAll(Touches);
             int n = (int)Math.Ceiling(Vector3.Distance(from, target) / 0.05f);
             for (int i = 1; i <= n && !solids.Any(Touches); i++) body.position = from + ((Vector3)target - from) * ((float)i / n);

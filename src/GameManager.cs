@@ -130,6 +130,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void WatchVideo()
     {
+        Checkskiplevel = false;
         UI_Manager.instance.PlusSign.SetActive(false);
         if (Chartboost.hasRewardedVideo(CBLocation.Default))
         {
@@ -330,6 +331,7 @@ public class GameManager : MonoBehaviour
             {
                 ShopControlScript.instance.WatchVideoPanel.SetActive(true);
                 ShopControlScript.instance.rewardedvideoError.gameObject.SetActive(true);
+                ShopControlScript.instance.CashReward = false;
             }
 
             if (UI_Manager.instance.GetCash == true)

@@ -213,6 +213,13 @@ public class Jobs : Game
         Press("closeskip");
         Assert.Equal("closeskip: videoOnnextlevel is not on screen", Scene.Press("closeskip"));
         Assert.Equal(0, PlayerPrefs.GetInt("Cash"));
+        Press("tryagain");
+        AdStandIns.NoFill = false;
+        Fire(0);
+        Press("continue");
+        Press("watch");
+        Assert.Equal("4", KnivesLeft);
+        Assert.True(UI_Manager.instance.FireBtn.activeSelf);
     }
 
     [Fact]

@@ -129,7 +129,7 @@ public class Projectile : MonoBehaviour
                     if (!Spawner.instance.checkCol_projectile)
                     {
                         Spawner.instance.hitCounter++;
-                        UI_Manager.instance.gameover_text.text = "You wasted knifes.".ToString();
+                        UI_Manager.instance.gameover_text.text = "You wasted knifes.";
                         Spawner.instance.checkhit = true;
                         HurdleHitParticle.Play();
 
@@ -157,7 +157,7 @@ public class Projectile : MonoBehaviour
                     // Hurdle and spike hits end the round and open the continue flow after
                     // Spawner.Continue's half-second delay.
                     Spawner.instance.GameOver = true;
-                    UI_Manager.instance.gameover_text.text = "You must hit pizza.".ToString();
+                    UI_Manager.instance.gameover_text.text = "You must hit pizza.";
                     Spawner.instance.checkhit = true;
                     HurdleHitParticle.Play();
                     isThrown = true;
@@ -176,7 +176,7 @@ public class Projectile : MonoBehaviour
                 {
                      Spawner.instance.GameOver = true;
 
-                 UI_Manager.instance.gameover_text.text = "Don't hit spikes.".ToString();
+                 UI_Manager.instance.gameover_text.text = "Don't hit spikes.";
                 Spawner.instance.checkhit = true;
                 HurdleHitParticle.Play();
                     isThrown = true;
@@ -263,7 +263,7 @@ public class Projectile : MonoBehaviour
 
                         if (!Spawner.instance.checkCol_projectile)
                         {
-                            UI_Manager.instance.gameover_text.text = "You wasted knifes.".ToString();
+                            UI_Manager.instance.gameover_text.text = "You wasted knifes.";
                         Spawner.instance.checkhit = true;
                         HurdleHitParticle.Play();
                         
@@ -292,7 +292,7 @@ public class Projectile : MonoBehaviour
                     {
                         
                         Spawner.instance.GameOver = true;
-                    UI_Manager.instance.gameover_text.text = "You must hit food.".ToString();
+                    UI_Manager.instance.gameover_text.text = "You must hit food.";
                     Spawner.instance.checkhit = true;
                     HurdleHitParticle.Play();
                         isThrown = true;
@@ -311,7 +311,7 @@ public class Projectile : MonoBehaviour
                 {
                     Spawner.instance.GameOver = true;
                     
-                    UI_Manager.instance.gameover_text.text = "Don't hit spikes.".ToString();
+                    UI_Manager.instance.gameover_text.text = "Don't hit spikes.";
                 Spawner.instance.checkhit = true;
                 HurdleHitParticle.Play();
 

@@ -222,12 +222,12 @@ public class Spawner : MonoBehaviour
                 // These messages apply only when no collision has already set its own text.
                 if (hitCounter != 0 && GameManager.Instance.levelNumber[GameManager.Instance.levelCounter].checkKnifethrowlevel&&!checkhit)
                 {
-                    UI_Manager.instance.gameover_text.text = "Avoid hitting shield.".ToString();
+                    UI_Manager.instance.gameover_text.text = "Avoid hitting shield.";
                 }
 
                 if (!GameManager.Instance.levelNumber[GameManager.Instance.levelCounter].checkKnifethrowlevel && !checkhit && throwsLeft == 0)
                 {
-                    UI_Manager.instance.gameover_text.text = "You missed tomato.".ToString();
+                    UI_Manager.instance.gameover_text.text = "You missed tomato.";
                 }
 
             }
@@ -264,12 +264,12 @@ public class Spawner : MonoBehaviour
 
                 if (hitCounter != 0 && GameManager.Instance.levelNumber[GameManager.Instance.levelCounter].checkKnifethrowlevel && !checkhit)
                 {
-                    UI_Manager.instance.gameover_text.text = "Avoid hitting shield.".ToString();
+                    UI_Manager.instance.gameover_text.text = "Avoid hitting shield.";
                 }
 
                 if (!GameManager.Instance.levelNumber[GameManager.Instance.levelCounter].checkKnifethrowlevel && !checkhit && throwsLeft == 0)
                 {
-                    UI_Manager.instance.gameover_text.text = "You missed tomato.".ToString();
+                    UI_Manager.instance.gameover_text.text = "You missed tomato.";
                 }
             }
         }
@@ -385,7 +385,7 @@ public class Spawner : MonoBehaviour
     {
         instance.knife_collider.Clear();
 
-        UI_Manager.instance.gameover_text.text = string.Empty.ToString();
+        UI_Manager.instance.gameover_text.text = string.Empty;
         instance.AgainAdd_knifeCounter = 0;
        
         // At 50 cash or more, play pauses and a skin unlocks.

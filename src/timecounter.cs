@@ -25,7 +25,7 @@ public class timecounter : MonoBehaviour {
         
 
         time -= Time.deltaTime;
-        GameManager.Instance.timecounter.text = string.Empty+ time.ToString();
+        GameManager.Instance.timecounter.text = time.ToString();
 
         if (time <=0)
         {

@@ -181,7 +181,7 @@ public class GameManager : MonoBehaviour
 
         if (freezepoints != null)
         {
-            GameObject freezeprefb1 = Instantiate(freezeobj, freezepoints.transform.position, freezepoints.transform.rotation) as GameObject;
+            GameObject freezeprefb1 = Instantiate(freezeobj, freezepoints.transform.position, freezepoints.transform.rotation);
 
             freezeprefb1.transform.SetParent(PizzaPreb.transform);
         }
@@ -250,23 +250,23 @@ public class GameManager : MonoBehaviour
             {
                 // The "Pizza" pref picks the skin, so it must be a valid index into both pizza and
                 // pizzaSlice for every level.
-                PizzaPreb = Instantiate(levelNumber[levelCounter].pizzaSlice[PlayerPrefs.GetInt("Pizza")]) as GameObject;
+                PizzaPreb = Instantiate(levelNumber[levelCounter].pizzaSlice[PlayerPrefs.GetInt("Pizza")]);
                 // Hurdles are placed at the points found after the pizza is spawned, so the pizza
                 // prefab must contain at least No_of_hurdle "HurdlePoint" objects.
                 hurdlePrefb = GameObject.FindGameObjectsWithTag("HurdlePoint");
                 for (int i = 0; i < levelNumber[levelCounter].No_of_hurdle; i++)
                 {
-                    GameObject go = Instantiate(levelNumber[levelCounter].hurdleObj, hurdlePrefb[i].transform.position, hurdlePrefb[i].transform.rotation) as GameObject;
+                    GameObject go = Instantiate(levelNumber[levelCounter].hurdleObj, hurdlePrefb[i].transform.position, hurdlePrefb[i].transform.rotation);
                     go.transform.SetParent(PizzaPreb.transform);
                 }
             }
             else
             {
-                PizzaPreb = Instantiate(levelNumber[levelCounter].pizza[PlayerPrefs.GetInt("Pizza")]) as GameObject;
+                PizzaPreb = Instantiate(levelNumber[levelCounter].pizza[PlayerPrefs.GetInt("Pizza")]);
                 hurdlePrefb = GameObject.FindGameObjectsWithTag("HurdlePoint");
                 for (int i = 0; i < levelNumber[levelCounter].No_of_hurdle; i++)
                 {
-                    GameObject go = Instantiate(levelNumber[levelCounter].hurdleObj, hurdlePrefb[i].transform.position, hurdlePrefb[i].transform.rotation) as GameObject;
+                    GameObject go = Instantiate(levelNumber[levelCounter].hurdleObj, hurdlePrefb[i].transform.position, hurdlePrefb[i].transform.rotation);
                     go.transform.SetParent(PizzaPreb.transform);
                 }
             }
@@ -276,11 +276,11 @@ public class GameManager : MonoBehaviour
             Spawner.instance.throwsLeft = levelNumber[levelCounter].No_of_throwKnife;
             if (levelNumber[levelCounter].checkPizzaSlicelevel)
             {
-                PizzaPreb = Instantiate(levelNumber[levelCounter].pizzaSlice[PlayerPrefs.GetInt("Pizza")]) as GameObject;
+                PizzaPreb = Instantiate(levelNumber[levelCounter].pizzaSlice[PlayerPrefs.GetInt("Pizza")]);
             }
             else
             {
-                PizzaPreb = Instantiate(levelNumber[levelCounter].pizza[PlayerPrefs.GetInt("Pizza")]) as GameObject;
+                PizzaPreb = Instantiate(levelNumber[levelCounter].pizza[PlayerPrefs.GetInt("Pizza")]);
             }
             hurdlePrefb = GameObject.FindGameObjectsWithTag("HurdlePoint");
             // Targets need at least No_of_obj "ObjPoint" objects in the scene; only levels that
@@ -288,12 +288,12 @@ public class GameManager : MonoBehaviour
             ObjPrefb = GameObject.FindGameObjectsWithTag("ObjPoint");
             for (int i = 0; i < levelNumber[levelCounter].No_of_hurdle; i++)
             {
-                GameObject go = Instantiate(levelNumber[levelCounter].hurdleObj, hurdlePrefb[i].transform.position, hurdlePrefb[i].transform.rotation) as GameObject;
+                GameObject go = Instantiate(levelNumber[levelCounter].hurdleObj, hurdlePrefb[i].transform.position, hurdlePrefb[i].transform.rotation);
                 go.transform.SetParent(PizzaPreb.transform);
             }
 			for (int i = 0; i < levelNumber[levelCounter].No_of_obj; i++)
 			{
-				GameObject Smileygo = Instantiate(levelNumber[levelCounter].smileyObj, ObjPrefb[i].transform.position, ObjPrefb[i].transform.rotation) as GameObject;
+				GameObject Smileygo = Instantiate(levelNumber[levelCounter].smileyObj, ObjPrefb[i].transform.position, ObjPrefb[i].transform.rotation);
 				Smileygo.transform.SetParent(PizzaPreb.transform);
 			}
         }

@@ -13,7 +13,7 @@ public class Hurdles : MonoBehaviour
 
         for (int i = 0; i <= ObjPoints.Length - 1; i++)
         {
-            GameObject go = Instantiate(hurdleObj, ObjPoints[i].transform.position, ObjPoints[i].transform.rotation) as GameObject;
+            GameObject go = Instantiate(hurdleObj, ObjPoints[i].transform.position, ObjPoints[i].transform.rotation);
             go.transform.SetParent(gameObject.transform);
         }
 

@@ -202,9 +202,9 @@ public class Spawner : MonoBehaviour
 
                 // Zeroing the freeze time makes timecounter settle frozen knives on its next
                 // frame.
-                if (timecounter.instace)
+                if (timecounter.instance)
                 {
-                    timecounter.instace.time = 0f;
+                    timecounter.instance.time = 0f;
                 }
                 UI_Manager.instance.ContinuePanal.SetActive(true);
 

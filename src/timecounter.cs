@@ -1,16 +1,16 @@
 using UnityEngine;
 
 public class timecounter : MonoBehaviour {
-    public static timecounter instace;
+    public static timecounter instance;
 
     [HideInInspector]
     public float time;
 
 	void OnEnable ()
     {
-        if (instace == null)
+        if (instance == null)
         {
-            instace = this;
+            instance = this;
         }
 
         // Each activation restarts the freeze at 5 seconds.

@@ -106,7 +106,7 @@ public class GameManager : MonoBehaviour
     /// The index argument is overwritten by levelCounter, so the level built is always the current
     /// one.
     /// </summary>
-    public void SpanwerRotator(int index)
+    public void SpawnRotator(int index)
     {
         startParticle.Play();
         index = levelCounter;

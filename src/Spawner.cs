@@ -433,7 +433,7 @@ public class Spawner : MonoBehaviour
 
         // Postfix increment spawns the current index and then advances, for example 3 spawns level
         // 3 and leaves 4.
-        GameManager.Instance.SpanwerRotator(GameManager.Instance.levelCounter++);
+        GameManager.Instance.SpawnRotator(GameManager.Instance.levelCounter++);
 
         CallOnce = true;
 

@@ -8,7 +8,7 @@ public class Projectile : MonoBehaviour
     public float speed = 20f;
     private bool isThrown;
     /// <summary>
-    /// Shared win flag read by Spawner.Example: true sends play to the next level, false to the
+    /// Shared win flag read by Spawner.FinishLevel: true sends play to the next level, false to the
     /// game-over screen.
     /// </summary>
     public static bool apple=false;

@@ -17,7 +17,7 @@ public class Rotator : MonoBehaviour {
         speed = ClockwiseSpeed[Random.Range(0, ClockwiseSpeed.Length)];	
         FastTurnSpeed= AntiClockwiseSpeed[Random.Range(0, AntiClockwiseSpeed.Length)];
         FastTurn = false;
-        StartCoroutine(Example());
+        StartCoroutine(SpinCycle());
        
     }
 	
@@ -43,7 +43,7 @@ public class Rotator : MonoBehaviour {
     /// One cycle: spin at speed for 4–6 s, then reversed at FastTurnSpeed for 5–7 s; calling Start
     /// picks new speeds and begins the next cycle.
     /// </summary>
-    IEnumerator Example()
+    IEnumerator SpinCycle()
     {      
         speed = ClockwiseSpeed[Random.Range(0, ClockwiseSpeed.Length)];
         yield return new WaitForSeconds(Random.Range(4f, 6f));

@@ -179,10 +179,10 @@ public class Spawner : MonoBehaviour
 
         UI_Manager.instance.menu.GetComponent<Animator>().SetBool("Menu", false);
         
-        StartCoroutine(Example());
+        StartCoroutine(FinishLevel());
     }
     /// <summary>
-    /// Half a second after a throw or crash, it either finishes the level through Example or shows
+    /// Half a second after a throw or crash, it either runs FinishLevel or shows
     /// the continue panel.
     /// </summary>
     public IEnumerator Continue()
@@ -194,7 +194,7 @@ public class Spawner : MonoBehaviour
             // Knife-throw levels finish only when no pizza hits remain.
             if (hitCounter== 0)
             {
-                StartCoroutine(Example());
+                StartCoroutine(FinishLevel());
             }
             else
             {
@@ -243,7 +243,7 @@ public class Spawner : MonoBehaviour
             if (throwsLeft == 0&& GameManager.Instance.levelNumber[GameManager.Instance.levelCounter].No_of_obj== GameManager.Instance.SmileyCounter)
             {
                
-                StartCoroutine(Example());
+                StartCoroutine(FinishLevel());
             }
             else
             {
@@ -314,7 +314,7 @@ public class Spawner : MonoBehaviour
 
 
 
-        StartCoroutine(Example());
+        StartCoroutine(FinishLevel());
 
 
     }
@@ -325,7 +325,7 @@ public class Spawner : MonoBehaviour
     /// CallOnce lets this run once per level even though several paths start it; NextRotator sets
     /// it back.
     /// </summary>
-    IEnumerator Example()
+    IEnumerator FinishLevel()
     {
        
         yield return new WaitForSeconds(1.0f);

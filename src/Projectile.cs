@@ -11,7 +11,7 @@ public class Projectile : MonoBehaviour
     /// Shared win flag read by Spawner.FinishLevel: true sends play to the next level, false to the
     /// game-over screen.
     /// </summary>
-    public static bool apple=false;
+    public static bool levelWon=false;
     public Rigidbody2D rigidbody;
 
 
@@ -26,7 +26,7 @@ public class Projectile : MonoBehaviour
     {
         // Every new knife clears the flag, so it only survives from the winning hit until the next
         // spawn.
-        apple = false;
+        levelWon = false;
     }
  private void FixedUpdate()
     {
@@ -64,7 +64,7 @@ public class Projectile : MonoBehaviour
                 if (!Spawner.instance.GameOver)
                 {
                     PlayerPrefs.SetInt("level", GameManager.Instance.levelCounter + 1);
-                    apple = true;
+                    levelWon = true;
                 }
                     
                 FindObjectOfType<Spawner>().WinGame();
@@ -213,7 +213,7 @@ public class Projectile : MonoBehaviour
                         if (!Spawner.instance.GameOver)
                         {
                             PlayerPrefs.SetInt("level", GameManager.Instance.levelCounter + 1);
-                            apple = true;
+                            levelWon = true;
                         }
                             
                         gameObject.transform.GetChild(0).gameObject.SetActive(true);

@@ -345,14 +345,14 @@ public class Spawner : MonoBehaviour
                 }
                 
             }
-            if (Projectile.apple == true)
+            if (Projectile.levelWon == true)
             {
                 GameManager.Instance.SmileyCounter = 0;
                 
                 StartCoroutine(NextRotator());
             }
 
-            if (Projectile.apple == false)
+            if (Projectile.levelWon == false)
             {
                 GameManager.Instance.leveltext.GetComponent<Animator>().SetBool("level", false);
                 

@@ -42,8 +42,8 @@ public class GameManager : MonoBehaviour
 
     [HideInInspector] public int SmileyCounter;
 
-    [HideInInspector] public GameObject[] hurdlePrefb;
-    [HideInInspector] public GameObject[] ObjPrefb;
+    [HideInInspector] public GameObject[] hurdlePoints;
+    [HideInInspector] public GameObject[] ObjPoints;
     [HideInInspector] public GameObject[] projectileobj;
     public ParticleSystem startParticle;
     public GameObject freezeobj, IceCircle;
@@ -176,14 +176,14 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private void freeze()
     {
-        GameObject freezepoints = GameObject.FindGameObjectWithTag("freezepoint");
+        GameObject freezepoint = GameObject.FindGameObjectWithTag("freezepoint");
 
 
-        if (freezepoints != null)
+        if (freezepoint != null)
         {
-            GameObject freezeprefb1 = Instantiate(freezeobj, freezepoints.transform.position, freezepoints.transform.rotation);
+            GameObject freezeClone = Instantiate(freezeobj, freezepoint.transform.position, freezepoint.transform.rotation);
 
-            freezeprefb1.transform.SetParent(PizzaPreb.transform);
+            freezeClone.transform.SetParent(PizzaPreb.transform);
         }
 
     }
@@ -253,20 +253,20 @@ public class GameManager : MonoBehaviour
                 PizzaPreb = Instantiate(levelNumber[levelCounter].pizzaSlice[PlayerPrefs.GetInt("Pizza")]);
                 // Hurdles are placed at the points found after the pizza is spawned, so the pizza
                 // prefab must contain at least No_of_hurdle "HurdlePoint" objects.
-                hurdlePrefb = GameObject.FindGameObjectsWithTag("HurdlePoint");
+                hurdlePoints = GameObject.FindGameObjectsWithTag("HurdlePoint");
                 for (int i = 0; i < levelNumber[levelCounter].No_of_hurdle; i++)
                 {
-                    GameObject go = Instantiate(levelNumber[levelCounter].hurdleObj, hurdlePrefb[i].transform.position, hurdlePrefb[i].transform.rotation);
+                    GameObject go = Instantiate(levelNumber[levelCounter].hurdleObj, hurdlePoints[i].transform.position, hurdlePoints[i].transform.rotation);
                     go.transform.SetParent(PizzaPreb.transform);
                 }
             }
             else
             {
                 PizzaPreb = Instantiate(levelNumber[levelCounter].pizza[PlayerPrefs.GetInt("Pizza")]);
-                hurdlePrefb = GameObject.FindGameObjectsWithTag("HurdlePoint");
+                hurdlePoints = GameObject.FindGameObjectsWithTag("HurdlePoint");
                 for (int i = 0; i < levelNumber[levelCounter].No_of_hurdle; i++)
                 {
-                    GameObject go = Instantiate(levelNumber[levelCounter].hurdleObj, hurdlePrefb[i].transform.position, hurdlePrefb[i].transform.rotation);
+                    GameObject go = Instantiate(levelNumber[levelCounter].hurdleObj, hurdlePoints[i].transform.position, hurdlePoints[i].transform.rotation);
                     go.transform.SetParent(PizzaPreb.transform);
                 }
             }
@@ -282,18 +282,18 @@ public class GameManager : MonoBehaviour
             {
                 PizzaPreb = Instantiate(levelNumber[levelCounter].pizza[PlayerPrefs.GetInt("Pizza")]);
             }
-            hurdlePrefb = GameObject.FindGameObjectsWithTag("HurdlePoint");
+            hurdlePoints = GameObject.FindGameObjectsWithTag("HurdlePoint");
             // Targets need at least No_of_obj "ObjPoint" objects in the scene; only levels that
             // are not knife-throw levels place them.
-            ObjPrefb = GameObject.FindGameObjectsWithTag("ObjPoint");
+            ObjPoints = GameObject.FindGameObjectsWithTag("ObjPoint");
             for (int i = 0; i < levelNumber[levelCounter].No_of_hurdle; i++)
             {
-                GameObject go = Instantiate(levelNumber[levelCounter].hurdleObj, hurdlePrefb[i].transform.position, hurdlePrefb[i].transform.rotation);
+                GameObject go = Instantiate(levelNumber[levelCounter].hurdleObj, hurdlePoints[i].transform.position, hurdlePoints[i].transform.rotation);
                 go.transform.SetParent(PizzaPreb.transform);
             }
 			for (int i = 0; i < levelNumber[levelCounter].No_of_obj; i++)
 			{
-				GameObject Smileygo = Instantiate(levelNumber[levelCounter].smileyObj, ObjPrefb[i].transform.position, ObjPrefb[i].transform.rotation);
+				GameObject Smileygo = Instantiate(levelNumber[levelCounter].smileyObj, ObjPoints[i].transform.position, ObjPoints[i].transform.rotation);
 				Smileygo.transform.SetParent(PizzaPreb.transform);
 			}
         }

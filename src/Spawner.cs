@@ -62,7 +62,7 @@ public class Spawner : MonoBehaviour
     [HideInInspector]
     public List<GameObject>  knife_collider= new List<GameObject>();
     [HideInInspector]
-    public bool ChackTryAgain = false;
+    public bool CheckTryAgain = false;
 
     // Use this for initialization
     void Start()
